@@ -5,7 +5,6 @@ using System.Net.Sockets;//關於Socket
 using System.Threading;//關於Thread
 using libusbK;
 using MyUSBControl;
-using MyTimer;
 using Microsoft.VisualBasic;
 
 

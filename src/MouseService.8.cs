@@ -3,7 +3,6 @@ using System.ServiceProcess;
 using System.Threading;
 
 
-using UsbLibrary;
 
 namespace MouseService
 {
