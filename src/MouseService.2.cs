@@ -60,6 +60,15 @@ namespace MouseService
         private static extern void vmulti_keyboard(IntPtr vmulti, byte keyFlag, byte[] KeyCode);
         [DllImport("vmultiDLL.dll", CallingConvention = CallingConvention.Cdecl)]
         private static extern void vmulti_relative_mouse(IntPtr vmulti, byte[] data);
+        /// <summary>
+        /// The vmulti client state behind the handle that connect_vmulit returns.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        private struct _vmulti_client_t
+        {
+            public IntPtr hControl;
+            public IntPtr hMessage;
+        }
 
         public MouseService()
         {
