@@ -94,7 +94,8 @@ namespace libusbK
                 }
                 Thread.Sleep(10);
             }
-            while (DateTime.UtcNow < end);
+            // A timeout of 0 waits for as long as the mouse is plugged in.
+            while (timeout == 0 ? Directory.Exists(devicePath) : DateTime.UtcNow < end);
             return false;
         }
 
