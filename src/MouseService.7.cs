@@ -427,49 +427,39 @@ namespace MouseService
 
         /// <summary>
         /// Plays the fire key or the macro that MoveWork asked for, once, then clears the request.
-        /// A tick that comes while one is still playing plays nothing.
         /// </summary>
         private void KeyTimer_elapsed(object sender, ElapsedEventArgs e)
         {
             KeyTimer.Stop();
-            if (!Monitor.TryEnter(KeyTimer))
-                return;
-            try
+            byte[] keyCode = new byte[6];
+            if (GlobalVariable.isFireKeyOrMacroThread == 1)
             {
-                byte[] keyCode = new byte[6];
-                if (GlobalVariable.isFireKeyOrMacroThread == 1)
+                // Speed at +0, repeat count at +2 and key at +3 of the button's slot.
+                int slot = 48 - 4 * GlobalVariable.KeyAsFireKeyFlag;
+                for (int i = 0; i < MouseConfig.data[slot + 2]; i++)
                 {
-                    // Speed at +0, repeat count at +2 and key at +3 of the button's slot.
-                    int slot = 48 - 4 * GlobalVariable.KeyAsFireKeyFlag;
-                    for (int i = 0; i < MouseConfig.data[slot + 2]; i++)
-                    {
-                        keyCode[0] = MouseConfig.data[slot + 3];
-                        vmulti_keyboard(vmulti, 0, keyCode);
-                        Thread.Sleep(MouseConfig.data[slot]);
-                        keyCode[0] = 0;
-                        vmulti_keyboard(vmulti, 0, keyCode);
-                        Thread.Sleep(MouseConfig.data[slot]);
-                    }
+                    keyCode[0] = MouseConfig.data[slot + 3];
+                    vmulti_keyboard(vmulti, 0, keyCode);
+                    Thread.Sleep(MouseConfig.data[slot]);
+                    keyCode[0] = 0;
+                    vmulti_keyboard(vmulti, 0, keyCode);
+                    Thread.Sleep(MouseConfig.data[slot]);
                 }
-                else if (GlobalVariable.isFireKeyOrMacroThread == 2)
-                {
-                    byte[] macro = MouseConfig.macro[GlobalVariable.KeyAsMacroFlag - 1];
-                    for (int i = 0; i + 2 < macro.Length; i += 3)
-                    {
-                        // A key down takes the first free key slot, a key up frees its own.
-                        int k = Array.IndexOf(keyCode, macro[i] == 1 ? (byte)0 : macro[i + 1]);
-                        if (k >= 0)
-                            keyCode[k] = macro[i] == 1 ? macro[i + 1] : (byte)0;
-                        vmulti_keyboard(vmulti, 0, keyCode);
-                        Thread.Sleep(macro[i + 2]);
-                    }
-                }
-                GlobalVariable.isFireKeyOrMacroThread = 0;
             }
-            finally
+            else if (GlobalVariable.isFireKeyOrMacroThread == 2)
             {
-                Monitor.Exit(KeyTimer);
+                byte[] macro = MouseConfig.macro[GlobalVariable.KeyAsMacroFlag - 1];
+                for (int i = 0; i + 2 < macro.Length; i += 3)
+                {
+                    // A key down takes the first free key slot, a key up frees its own.
+                    int k = Array.IndexOf(keyCode, macro[i] == 1 ? (byte)0 : macro[i + 1]);
+                    if (k >= 0)
+                        keyCode[k] = macro[i] == 1 ? macro[i + 1] : (byte)0;
+                    vmulti_keyboard(vmulti, 0, keyCode);
+                    Thread.Sleep(macro[i + 2]);
+                }
             }
+            GlobalVariable.isFireKeyOrMacroThread = 0;
         }
         private void SetTimer_elapsed(object sender, ElapsedEventArgs e)
         {
