@@ -461,6 +461,7 @@ namespace MouseService
             }
             GlobalVariable.isFireKeyOrMacroThread = 0;
         }
+
         private void SetTimer_elapsed(object sender, ElapsedEventArgs e)
         {
             SetTimer.Stop();
