@@ -151,27 +151,27 @@ namespace MouseService
                     ServiceFlag.Cfg1Key5 = INI.ReadIni("Configure1", "key5");
                     ServiceFlag.Cfg1Key6 = INI.ReadIni("Configure1", "key6");
 
-                    if (ServiceFlag.Cfg1Key1 == "Single button")
+                    if (ServiceFlag.Cfg1Key1 == "Single button" || ServiceFlag.Cfg1Key1 == "Single button special")
                     {
                         ServiceFlag.Cfg2Key1SingleKey = INI.ReadIni("Configure2", "Key1SingleKey");
                     }
 
-                    if (ServiceFlag.Cfg1Key2 == "Single button")
+                    if (ServiceFlag.Cfg1Key2 == "Single button" || ServiceFlag.Cfg1Key2 == "Single button special")
                     {
                         ServiceFlag.Cfg2Key2SingleKey = INI.ReadIni("Configure2", "Key2SingleKey");
                     }
 
-                    if (ServiceFlag.Cfg1Key3 == "Single button")
+                    if (ServiceFlag.Cfg1Key3 == "Single button" || ServiceFlag.Cfg1Key3 == "Single button special")
                     {
                         ServiceFlag.Cfg2Key3SingleKey = INI.ReadIni("Configure2", "Key3SingleKey");
                     }
 
-                    if (ServiceFlag.Cfg1Key4 == "Single button")
+                    if (ServiceFlag.Cfg1Key4 == "Single button" || ServiceFlag.Cfg1Key4 == "Single button special")
                     {
                         ServiceFlag.Cfg2Key4SingleKey = INI.ReadIni("Configure2", "Key4SingleKey");
                     }
 
-                    if (ServiceFlag.Cfg1Key5 == "Single button")
+                    if (ServiceFlag.Cfg1Key5 == "Single button" || ServiceFlag.Cfg1Key5 == "Single button special")
                     {
                         ServiceFlag.Cfg2Key5SingleKey = INI.ReadIni("Configure2", "Key5SingleKey");
                     }

@@ -81,7 +81,8 @@ public class ServiceTests
     public void PlaysFireKeyAndMacroOncePerPress()
     {
         using (var service = new RunningService("key1=Fire key", "Key1FireKey=A", "Key1FireSpeed=10",
-            "Key1FireTimes=3", "key2=Macro", "Key2Macro=04 01 05 0a 00 05 0a 01 06 0a 00 06 0a"))
+            "Key1FireTimes=3", "key2=Macro", "Key2Macro=04 01 05 0a 00 05 0a 01 06 0a 00 06 0a",
+            "key3=Single button special", "Key3SingleKey=LControlKey"))
         {
             service.Report("01", "01");
             RunningService.WaitFor(service.VmultiLog, 6, "vmulti_keyboard");
@@ -89,11 +90,15 @@ public class ServiceTests
             service.Report("00", "02", "02");
             RunningService.WaitFor(service.VmultiLog, 11, "vmulti_keyboard");
             Thread.Sleep(500);
+            // Button 3, "Single button special" with a modifier key: the modifier alone, then the empty report.
+            service.Report("00", "04", "00");
+            RunningService.WaitFor(service.VmultiLog, 13, "vmulti_keyboard");
             Assert.Equal(new[]
             {
                 Keyboard("00", "04"), Keyboard("00", "00"), Keyboard("00", "04"), Keyboard("00", "00"),
                 Keyboard("00", "04"), Keyboard("00", "00"), Keyboard("00", "00"),
                 Keyboard("00", "05"), Keyboard("00", "00"), Keyboard("00", "06"), Keyboard("00", "00"),
+                Keyboard("01", "00"), Keyboard("00", "00"),
             }, RunningService.WaitFor(service.VmultiLog, 0, "vmulti_keyboard"));
         }
     }
