@@ -311,12 +311,12 @@ namespace MouseService
                 // 下一首
                 case "Next Track":
                     MouseConfig.function[11] = 3;
-                    MouseConfig.data[47] = 0xb6;
+                    MouseConfig.data[47] = 0xb5;
                     break;
                 // 上一首
                 case "Prev Track":
                     MouseConfig.function[11] = 3;
-                    MouseConfig.data[47] = 0xb5;
+                    MouseConfig.data[47] = 0xb6;
                     break;
                 // 声音增大
                 case "Volume up":
@@ -543,12 +543,12 @@ namespace MouseService
                 // 下一首
                 case "Next Track":
                     MouseConfig.function[10] = 3;
-                    MouseConfig.data[43] = 0xb6;
+                    MouseConfig.data[43] = 0xb5;
                     break;
                 // 上一首
                 case "Prev Track":
                     MouseConfig.function[10] = 3;
-                    MouseConfig.data[43] = 0xb5;
+                    MouseConfig.data[43] = 0xb6;
                     break;
                 // 声音增大
                 case "Volume up":

@@ -228,12 +228,12 @@ namespace MouseService
 
                 case "Next Track":
                     MouseConfig.function[9] = 0x03; //key3 function
-                    MouseConfig.data[39] = 0xB6; //key3  data3
+                    MouseConfig.data[39] = 0xB5; //key3  data3
                     break;
 
                 case "Prev Track":
                     MouseConfig.function[9] = 0x03; //key3 function
-                    MouseConfig.data[39] = 0xB5; //key3  data3
+                    MouseConfig.data[39] = 0xB6; //key3  data3
                     break;
 
                 case "Volume up":
@@ -463,12 +463,12 @@ namespace MouseService
 
                 case "Next Track":
                     MouseConfig.function[8] = 0x03; //key5 function
-                    MouseConfig.data[35] = 0xB6; //key5  data3
+                    MouseConfig.data[35] = 0xB5; //key5  data3
                     break;
 
                 case "Prev Track":
                     MouseConfig.function[8] = 0x03; //key5 function
-                    MouseConfig.data[35] = 0xB5; //key5  data3
+                    MouseConfig.data[35] = 0xB6; //key5  data3
                     break;
 
                 case "Volume up":

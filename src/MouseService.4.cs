@@ -262,13 +262,13 @@ namespace MouseService
                 case "Next Track":
                     {
                         MouseConfig.function[7] = 0x03;
-                        MouseConfig.data[31] = 0xB6;
+                        MouseConfig.data[31] = 0xB5;
                         break;
                     }
                 case "Prev Track":
                     {
                         MouseConfig.function[7] = 0x03;
-                        MouseConfig.data[31] = 0xB5;
+                        MouseConfig.data[31] = 0xB6;
                         break;
                     }
                 case "Volume up":

@@ -48,6 +48,14 @@ public class ServiceTests
             }, log);
             Assert.True(service.Stop());
         }
+        // HID consumer usages: B5 is the next track, B6 the previous one.
+        using (var service = new RunningService("key1=Next Track", "key2=Prev Track", "key3=Next Track",
+            "key4=Prev Track", "key5=Next Track"))
+        {
+            service.Report("01", "00", "02", "00", "04", "00", "10", "00", "08", "00");
+            Assert.Equal(new[] { "b5", "00", "b6", "00", "b5", "00", "b6", "00", "b5", "00" },
+                RunningService.WaitFor(service.VmultiLog, 10, "vmulti_media").Select(l => l.Split(' ')[1]));
+        }
     }
 
     [Fact]
