@@ -128,182 +128,187 @@ namespace MouseService
         protected override void OnStart(string[] args)
         {
             Thread.Sleep(1000);
-            while (true)
+            // The wait for the mouse runs on a thread of its own, so that OnStart returns while the
+            // mouse is unplugged.
+            new Thread(() =>
             {
-
-                lst = new LstK(KLST_FLAG.NONE);
-                if (lst.FindByVidPid(0x0946, 0x2543, out deviceinfo))
+                while (true)
                 {
-                    usb = new UsbK(deviceinfo);
-                    lst.Free();
-                    int[] mode = { 300 };
-                    usb.SetPipePolicy(0x81, (int)PipePolicyType.PIPE_TRANSFER_TIMEOUT, Marshal.SizeOf(typeof(int)), mode);
 
-                    var size = Marshal.SizeOf(typeof(_vmulti_client_t));
-                    vmulti = Marshal.AllocHGlobal(size);
-                    vmulti = connect_vmulit();
-
-                    /*read configuration*/
-                    ServiceFlag.Cfg1Key1 = INI.ReadIni("Configure1", "key1");
-                    ServiceFlag.Cfg1Key2 = INI.ReadIni("Configure1", "key2");
-                    ServiceFlag.Cfg1Key3 = INI.ReadIni("Configure1", "key3");
-                    ServiceFlag.Cfg1Key4 = INI.ReadIni("Configure1", "key4");
-                    ServiceFlag.Cfg1Key5 = INI.ReadIni("Configure1", "key5");
-                    ServiceFlag.Cfg1Key6 = INI.ReadIni("Configure1", "key6");
-
-                    if (ServiceFlag.Cfg1Key1 == "Single button" || ServiceFlag.Cfg1Key1 == "Single button special")
+                    lst = new LstK(KLST_FLAG.NONE);
+                    if (lst.FindByVidPid(0x0946, 0x2543, out deviceinfo))
                     {
-                        ServiceFlag.Cfg2Key1SingleKey = INI.ReadIni("Configure2", "Key1SingleKey");
-                    }
+                        usb = new UsbK(deviceinfo);
+                        lst.Free();
+                        int[] mode = { 300 };
+                        usb.SetPipePolicy(0x81, (int)PipePolicyType.PIPE_TRANSFER_TIMEOUT, Marshal.SizeOf(typeof(int)), mode);
 
-                    if (ServiceFlag.Cfg1Key2 == "Single button" || ServiceFlag.Cfg1Key2 == "Single button special")
+                        var size = Marshal.SizeOf(typeof(_vmulti_client_t));
+                        vmulti = Marshal.AllocHGlobal(size);
+                        vmulti = connect_vmulit();
+
+                        /*read configuration*/
+                        ServiceFlag.Cfg1Key1 = INI.ReadIni("Configure1", "key1");
+                        ServiceFlag.Cfg1Key2 = INI.ReadIni("Configure1", "key2");
+                        ServiceFlag.Cfg1Key3 = INI.ReadIni("Configure1", "key3");
+                        ServiceFlag.Cfg1Key4 = INI.ReadIni("Configure1", "key4");
+                        ServiceFlag.Cfg1Key5 = INI.ReadIni("Configure1", "key5");
+                        ServiceFlag.Cfg1Key6 = INI.ReadIni("Configure1", "key6");
+
+                        if (ServiceFlag.Cfg1Key1 == "Single button" || ServiceFlag.Cfg1Key1 == "Single button special")
+                        {
+                            ServiceFlag.Cfg2Key1SingleKey = INI.ReadIni("Configure2", "Key1SingleKey");
+                        }
+
+                        if (ServiceFlag.Cfg1Key2 == "Single button" || ServiceFlag.Cfg1Key2 == "Single button special")
+                        {
+                            ServiceFlag.Cfg2Key2SingleKey = INI.ReadIni("Configure2", "Key2SingleKey");
+                        }
+
+                        if (ServiceFlag.Cfg1Key3 == "Single button" || ServiceFlag.Cfg1Key3 == "Single button special")
+                        {
+                            ServiceFlag.Cfg2Key3SingleKey = INI.ReadIni("Configure2", "Key3SingleKey");
+                        }
+
+                        if (ServiceFlag.Cfg1Key4 == "Single button" || ServiceFlag.Cfg1Key4 == "Single button special")
+                        {
+                            ServiceFlag.Cfg2Key4SingleKey = INI.ReadIni("Configure2", "Key4SingleKey");
+                        }
+
+                        if (ServiceFlag.Cfg1Key5 == "Single button" || ServiceFlag.Cfg1Key5 == "Single button special")
+                        {
+                            ServiceFlag.Cfg2Key5SingleKey = INI.ReadIni("Configure2", "Key5SingleKey");
+                        }
+
+                        if (ServiceFlag.Cfg1Key1 == "Fire key")
+                        {
+                            ServiceFlag.Cfg3Key1FireKey = INI.ReadIni("Configure3", "Key1FireKey");
+                            ServiceFlag.Cfg3Key1FireSpeed = INI.ReadIni("Configure3", "Key1FireSpeed");
+                            ServiceFlag.Cfg3Key1FireTimes = INI.ReadIni("Configure3", "Key1FireTimes");
+                        }
+
+                        if (ServiceFlag.Cfg1Key2 == "Fire key")
+                        {
+                            ServiceFlag.Cfg3Key2FireKey = INI.ReadIni("Configure3", "Key2FireKey");
+                            ServiceFlag.Cfg3Key2FireSpeed = INI.ReadIni("Configure3", "Key2FireSpeed");
+                            ServiceFlag.Cfg3Key2FireTimes = INI.ReadIni("Configure3", "Key2FireTimes");
+                        }
+
+                        if (ServiceFlag.Cfg1Key3 == "Fire key")
+                        {
+                            ServiceFlag.Cfg3Key3FireKey = INI.ReadIni("Configure3", "Key3FireKey");
+                            ServiceFlag.Cfg3Key3FireSpeed = INI.ReadIni("Configure3", "Key3FireSpeed");
+                            ServiceFlag.Cfg3Key3FireTimes = INI.ReadIni("Configure3", "Key3FireTimes");
+                        }
+
+                        if (ServiceFlag.Cfg1Key4 == "Fire key")
+                        {
+                            ServiceFlag.Cfg3Key4FireKey = INI.ReadIni("Configure3", "Key4FireKey");
+                            ServiceFlag.Cfg3Key4FireSpeed = INI.ReadIni("Configure3", "Key4FireSpeed");
+                            ServiceFlag.Cfg3Key4FireTimes = INI.ReadIni("Configure3", "Key4FireTimes");
+                        }
+
+                        if (ServiceFlag.Cfg1Key5 == "Fire key")
+                        {
+                            ServiceFlag.Cfg3Key5FireKey = INI.ReadIni("Configure3", "Key5FireKey");
+                            ServiceFlag.Cfg3Key5FireSpeed = INI.ReadIni("Configure3", "Key5FireSpeed");
+                            ServiceFlag.Cfg3Key5FireTimes = INI.ReadIni("Configure3", "Key5FireTimes");
+                        }
+
+                        if (ServiceFlag.Cfg1Key1 == "Macro")
+                        {
+                            ServiceFlag.Cfg4Key1Macro = INI.ReadIni("Configure4", "Key1Macro");
+                        }
+
+                        if (ServiceFlag.Cfg1Key2 == "Macro")
+                        {
+                            ServiceFlag.Cfg4Key2Macro = INI.ReadIni("Configure4", "Key2Macro");
+                        }
+
+                        if (ServiceFlag.Cfg1Key3 == "Macro")
+                        {
+                            ServiceFlag.Cfg4Key3Macro = INI.ReadIni("Configure4", "Key3Macro");
+                        }
+
+                        if (ServiceFlag.Cfg1Key4 == "Macro")
+                        {
+                            ServiceFlag.Cfg4Key4Macro = INI.ReadIni("Configure4", "Key4Macro");
+                        }
+
+                        if (ServiceFlag.Cfg1Key5 == "Macro")
+                        {
+                            ServiceFlag.Cfg4Key5Macro = INI.ReadIni("Configure4", "Key5Macro");
+                        }
+
+                        ServiceFlag.Cfg5RGBMode = INI.ReadIni("Configure5", "RGBMode");
+                        ServiceFlag.Cfg5DPI1Color = INI.ReadIni("Configure5", "DPI1Color");
+                        ServiceFlag.Cfg5DPI2Color = INI.ReadIni("Configure5", "DPI2Color");
+                        ServiceFlag.Cfg5DPI3Color = INI.ReadIni("Configure5", "DPI3Color");
+                        ServiceFlag.Cfg5DPI4Color = INI.ReadIni("Configure5", "DPI4Color");
+                        ServiceFlag.Cfg5Rate = INI.ReadIni("Configure5", "Rate");
+                        ServiceFlag.Cfg5DPI1Speed = INI.ReadIni("Configure5", "DPI1Speed");
+                        ServiceFlag.Cfg5DPI2Speed = INI.ReadIni("Configure5", "DPI2Speed");
+                        ServiceFlag.Cfg5DPI3Speed = INI.ReadIni("Configure5", "DPI3Speed");
+                        ServiceFlag.Cfg5DPI4Speed = INI.ReadIni("Configure5", "DPI4Speed");
+
+                        /*recove data*/
+                        if (ServiceFlag.Cfg5Rate != "500")
+                        {
+                            RecoveRate();
+                        }
+
+                        RecoveKey1Func();
+                        RecoveKey2Func();
+                        RecoveKey3Func();
+                        RecoveKey4Func();
+                        RecoveKey5Func();
+                        RecoveKey6Func();
+
+                        RecoveRGBMode();
+                        RecoveDPI1Color();
+                        RecoveDPI2Color();
+                        RecoveDPI3Color();
+                        RecoveDPI4Color();
+
+
+                        RecoveDPI1Speed();
+                        RecoveDPI2Speed();
+                        RecoveDPI3Speed();
+                        RecoveDPI4Speed();
+
+                        SetTimer = new System.Timers.Timer();
+                        SetTimer.Interval = 500;
+                        SetTimer.Enabled = true;
+                        SetTimer.Start();
+                        SetTimer.Elapsed += new System.Timers.ElapsedEventHandler(SetTimer_elapsed);
+
+                        KeyTimer = new System.Timers.Timer();
+                        KeyTimer.Interval = 1;
+                        KeyTimer.Enabled = true;
+                        KeyTimer.Start();
+                        KeyTimer.Elapsed += new System.Timers.ElapsedEventHandler(KeyTimer_elapsed);
+
+                        MouseTimer = new System.Timers.Timer();
+                        MouseTimer.Interval = 2000;
+                        MouseTimer.Enabled = true;
+                        MouseTimer.Start();
+                        MouseTimer.Elapsed += new System.Timers.ElapsedEventHandler(MouseTimer_elapsed);
+
+                        task = new Task(MoveWork, cancelTokenScr.Token);
+                        task.Start();
+
+                        installDriverTimer = new System.Timers.Timer();
+                        installDriverTimer.Interval = 1000;
+                        installDriverTimer.Elapsed += installDriverTimer_elapsed;
+                        break;
+                    }
+                    else
                     {
-                        ServiceFlag.Cfg2Key2SingleKey = INI.ReadIni("Configure2", "Key2SingleKey");
+                        lst.Free();
+                        Thread.Sleep(2000);
                     }
-
-                    if (ServiceFlag.Cfg1Key3 == "Single button" || ServiceFlag.Cfg1Key3 == "Single button special")
-                    {
-                        ServiceFlag.Cfg2Key3SingleKey = INI.ReadIni("Configure2", "Key3SingleKey");
-                    }
-
-                    if (ServiceFlag.Cfg1Key4 == "Single button" || ServiceFlag.Cfg1Key4 == "Single button special")
-                    {
-                        ServiceFlag.Cfg2Key4SingleKey = INI.ReadIni("Configure2", "Key4SingleKey");
-                    }
-
-                    if (ServiceFlag.Cfg1Key5 == "Single button" || ServiceFlag.Cfg1Key5 == "Single button special")
-                    {
-                        ServiceFlag.Cfg2Key5SingleKey = INI.ReadIni("Configure2", "Key5SingleKey");
-                    }
-
-                    if (ServiceFlag.Cfg1Key1 == "Fire key")
-                    {
-                        ServiceFlag.Cfg3Key1FireKey = INI.ReadIni("Configure3", "Key1FireKey");
-                        ServiceFlag.Cfg3Key1FireSpeed = INI.ReadIni("Configure3", "Key1FireSpeed");
-                        ServiceFlag.Cfg3Key1FireTimes = INI.ReadIni("Configure3", "Key1FireTimes");
-                    }
-
-                    if (ServiceFlag.Cfg1Key2 == "Fire key")
-                    {
-                        ServiceFlag.Cfg3Key2FireKey = INI.ReadIni("Configure3", "Key2FireKey");
-                        ServiceFlag.Cfg3Key2FireSpeed = INI.ReadIni("Configure3", "Key2FireSpeed");
-                        ServiceFlag.Cfg3Key2FireTimes = INI.ReadIni("Configure3", "Key2FireTimes");
-                    }
-
-                    if (ServiceFlag.Cfg1Key3 == "Fire key")
-                    {
-                        ServiceFlag.Cfg3Key3FireKey = INI.ReadIni("Configure3", "Key3FireKey");
-                        ServiceFlag.Cfg3Key3FireSpeed = INI.ReadIni("Configure3", "Key3FireSpeed");
-                        ServiceFlag.Cfg3Key3FireTimes = INI.ReadIni("Configure3", "Key3FireTimes");
-                    }
-
-                    if (ServiceFlag.Cfg1Key4 == "Fire key")
-                    {
-                        ServiceFlag.Cfg3Key4FireKey = INI.ReadIni("Configure3", "Key4FireKey");
-                        ServiceFlag.Cfg3Key4FireSpeed = INI.ReadIni("Configure3", "Key4FireSpeed");
-                        ServiceFlag.Cfg3Key4FireTimes = INI.ReadIni("Configure3", "Key4FireTimes");
-                    }
-
-                    if (ServiceFlag.Cfg1Key5 == "Fire key")
-                    {
-                        ServiceFlag.Cfg3Key5FireKey = INI.ReadIni("Configure3", "Key5FireKey");
-                        ServiceFlag.Cfg3Key5FireSpeed = INI.ReadIni("Configure3", "Key5FireSpeed");
-                        ServiceFlag.Cfg3Key5FireTimes = INI.ReadIni("Configure3", "Key5FireTimes");
-                    }
-
-                    if (ServiceFlag.Cfg1Key1 == "Macro")
-                    {
-                        ServiceFlag.Cfg4Key1Macro = INI.ReadIni("Configure4", "Key1Macro");
-                    }
-
-                    if (ServiceFlag.Cfg1Key2 == "Macro")
-                    {
-                        ServiceFlag.Cfg4Key2Macro = INI.ReadIni("Configure4", "Key2Macro");
-                    }
-
-                    if (ServiceFlag.Cfg1Key3 == "Macro")
-                    {
-                        ServiceFlag.Cfg4Key3Macro = INI.ReadIni("Configure4", "Key3Macro");
-                    }
-
-                    if (ServiceFlag.Cfg1Key4 == "Macro")
-                    {
-                        ServiceFlag.Cfg4Key4Macro = INI.ReadIni("Configure4", "Key4Macro");
-                    }
-
-                    if (ServiceFlag.Cfg1Key5 == "Macro")
-                    {
-                        ServiceFlag.Cfg4Key5Macro = INI.ReadIni("Configure4", "Key5Macro");
-                    }
-
-                    ServiceFlag.Cfg5RGBMode = INI.ReadIni("Configure5", "RGBMode");
-                    ServiceFlag.Cfg5DPI1Color = INI.ReadIni("Configure5", "DPI1Color");
-                    ServiceFlag.Cfg5DPI2Color = INI.ReadIni("Configure5", "DPI2Color");
-                    ServiceFlag.Cfg5DPI3Color = INI.ReadIni("Configure5", "DPI3Color");
-                    ServiceFlag.Cfg5DPI4Color = INI.ReadIni("Configure5", "DPI4Color");
-                    ServiceFlag.Cfg5Rate = INI.ReadIni("Configure5", "Rate");
-                    ServiceFlag.Cfg5DPI1Speed = INI.ReadIni("Configure5", "DPI1Speed");
-                    ServiceFlag.Cfg5DPI2Speed = INI.ReadIni("Configure5", "DPI2Speed");
-                    ServiceFlag.Cfg5DPI3Speed = INI.ReadIni("Configure5", "DPI3Speed");
-                    ServiceFlag.Cfg5DPI4Speed = INI.ReadIni("Configure5", "DPI4Speed");
-
-                    /*recove data*/
-                    if (ServiceFlag.Cfg5Rate != "500")
-                    {
-                        RecoveRate();
-                    }
-
-                    RecoveKey1Func();
-                    RecoveKey2Func();
-                    RecoveKey3Func();
-                    RecoveKey4Func();
-                    RecoveKey5Func();
-                    RecoveKey6Func();
-
-                    RecoveRGBMode();
-                    RecoveDPI1Color();
-                    RecoveDPI2Color();
-                    RecoveDPI3Color();
-                    RecoveDPI4Color();
-
-
-                    RecoveDPI1Speed();
-                    RecoveDPI2Speed();
-                    RecoveDPI3Speed();
-                    RecoveDPI4Speed();
-
-                    SetTimer = new System.Timers.Timer();
-                    SetTimer.Interval = 500;
-                    SetTimer.Enabled = true;
-                    SetTimer.Start();
-                    SetTimer.Elapsed += new System.Timers.ElapsedEventHandler(SetTimer_elapsed);
-
-                    KeyTimer = new System.Timers.Timer();
-                    KeyTimer.Interval = 1;
-                    KeyTimer.Enabled = true;
-                    KeyTimer.Start();
-                    KeyTimer.Elapsed += new System.Timers.ElapsedEventHandler(KeyTimer_elapsed);
-
-                    MouseTimer = new System.Timers.Timer();
-                    MouseTimer.Interval = 2000;
-                    MouseTimer.Enabled = true;
-                    MouseTimer.Start();
-                    MouseTimer.Elapsed += new System.Timers.ElapsedEventHandler(MouseTimer_elapsed);
-
-                    task = new Task(MoveWork, cancelTokenScr.Token);
-                    task.Start();
-
-                    installDriverTimer = new System.Timers.Timer();
-                    installDriverTimer.Interval = 1000;
-                    installDriverTimer.Elapsed += installDriverTimer_elapsed;
-                    break;
                 }
-                else
-                {
-                    lst.Free();
-                    Thread.Sleep(2000);
-                }
-            }
+            }) { IsBackground = true }.Start();
         }
 
         private void MouseTimer_elapsed(object sender, ElapsedEventArgs e)

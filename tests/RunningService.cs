@@ -89,11 +89,11 @@ sealed class RunningService : IDisposable
         }
     }
 
-    /// <summary>Stops the service as the README says: kill the pid in its lock file.</summary>
+    /// <summary>Stops the service as the README says: kill the pid in its lock file. True if it ended cleanly.</summary>
     public bool Stop()
     {
         Process.Start("kill", File.ReadAllText(Path.Combine(Root, "lock")).Trim()).WaitForExit();
-        return process.WaitForExit(10000);
+        return process.WaitForExit(10000) && process.ExitCode == 0;
     }
 
     public void Dispose()

@@ -56,6 +56,13 @@ public class ServiceTests
             Assert.Equal(new[] { "b5", "00", "b6", "00", "b5", "00", "b6", "00", "b5", "00" },
                 RunningService.WaitFor(service.VmultiLog, 10, "vmulti_media").Select(l => l.Split(' ')[1]));
         }
+        // Started with the mouse unplugged, the service is running while it waits, and stops cleanly.
+        using (var service = new RunningService())
+        {
+            service.Unplug();
+            Thread.Sleep(2000);
+            Assert.True(service.Stop());
+        }
     }
 
     [Fact]
