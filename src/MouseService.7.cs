@@ -339,7 +339,16 @@ namespace MouseService
 
         private void installDriverTimer_elapsed(object sender, ElapsedEventArgs e)
         {
-            FileStream fs = new FileStream("d:\\MouseService.txt", FileMode.OpenOrCreate, FileAccess.Write);
+            // Where the log can't be written, the reconnect goes on without it.
+            Stream fs;
+            try
+            {
+                fs = new FileStream("d:\\MouseService.txt", FileMode.OpenOrCreate, FileAccess.Write);
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                fs = Stream.Null;
+            }
             StreamWriter mStreamWriter = new StreamWriter(fs);
             mStreamWriter.BaseStream.Seek(0, SeekOrigin.End);
 

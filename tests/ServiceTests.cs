@@ -171,6 +171,15 @@ public class ServiceTests
             Assert.Contains("LED always ON", RunningService.Lines(Path.Combine(service.Root, "d:\\MouseService.txt")));
             service.Report("01", "00");
             Assert.Equal(Mouse("02"), RunningService.WaitFor(service.VmultiLog, 3)[2]);
+
+            // The log can't be written (a folder stands in its place): the mouse still reconnects.
+            File.Delete(Path.Combine(service.Root, "d:\\MouseService.txt"));
+            Directory.CreateDirectory(Path.Combine(service.Root, "d:\\MouseService.txt"));
+            service.Unplug();
+            Thread.Sleep(3000);
+            service.Plug();
+            service.Report("01", "00");
+            Assert.Equal(Mouse("02"), RunningService.WaitFor(service.VmultiLog, 5)[4]);
         }
     }
 }
