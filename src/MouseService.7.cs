@@ -356,6 +356,7 @@ namespace MouseService
             if (lst.FindByVidPid(0x0946, 0x2543, out deviceinfo))
             {
                 installDriverTimer.Stop();
+                usb.Free();
                 usb = new UsbK(deviceinfo);
                 
                 /*创建并启动鼠标驱动任务*/

@@ -119,6 +119,12 @@ namespace libusbK
             return Directory.Exists(devicePath);
         }
 
+        // Nothing to release: the stand-in opens its files for each call.
+        public bool Free()
+        {
+            return true;
+        }
+
         // The next whole line of the input file after the last one read, or null.
         private string NextLine()
         {
