@@ -145,6 +145,7 @@ namespace MouseService
 
                         var size = Marshal.SizeOf(typeof(_vmulti_client_t));
                         vmulti = Marshal.AllocHGlobal(size);
+                        Marshal.FreeHGlobal(vmulti); // connect_vmulit hands back a block of its own
                         vmulti = connect_vmulit();
 
                         /*read configuration*/
