@@ -424,7 +424,7 @@ namespace MouseService
             if (initFlag)
             {
                 ServiceController service = getStatus();
-                if (service.DisplayName.ToString() == "MouseService")
+                if (service.DisplayName == "MouseService")
                 {
                     do
                     {

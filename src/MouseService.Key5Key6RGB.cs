@@ -213,7 +213,7 @@ namespace MouseService
                         // The converted key goes into data[31] with data[29] cleared. An int
                         // result is cast to byte unchecked by default, so a result above 255 keeps
                         // only its low 8 bits; for example, 0x1E4 would become 0xE4.
-                        MouseConfig.data[31] = (byte)GlobalFunc.PCKeyToUSBKey(ServiceFlag.Cfg2Key4SingleKey);
+                        MouseConfig.data[31] = GlobalFunc.PCKeyToUSBKey(ServiceFlag.Cfg2Key4SingleKey);
                         break;
                     }
                 // Same layout as Single button, but the converted key goes into data[29] and
@@ -223,7 +223,7 @@ namespace MouseService
                     {
                         MouseConfig.function[7] = 0x02;
                         MouseConfig.data[28] = 0x00;
-                        MouseConfig.data[29] = (byte)GlobalFunc.PCKeyToUSBKey(ServiceFlag.Cfg2Key4SingleKey);
+                        MouseConfig.data[29] = GlobalFunc.PCKeyToUSBKey(ServiceFlag.Cfg2Key4SingleKey);
                         MouseConfig.data[30] = 0x01;
                         MouseConfig.data[31] = 0x00;
                         break;
@@ -242,7 +242,7 @@ namespace MouseService
                         MouseConfig.data[30] = byte.Parse(ServiceFlag.Cfg3Key4FireTimes, NumberStyles.Number);
                         // Same unchecked byte truncation as in Single button applies to the
                         // converted fire key.
-                        MouseConfig.data[31] = (byte)GlobalFunc.PCKeyToUSBKey(ServiceFlag.Cfg3Key4FireKey);
+                        MouseConfig.data[31] = GlobalFunc.PCKeyToUSBKey(ServiceFlag.Cfg3Key4FireKey);
                         break;
                     }
                 // Media actions use function value 0x03 and write only data[31]. data[28] to

@@ -47,7 +47,7 @@ namespace MouseService
                 int resultclick = 0;
                 // resultclick receives the number of bytes read. When it is zero the whole
                 // iteration sends nothing, not even the mouse report.
-                usb.ReadPipe((byte)129, mouseData, 8, out resultclick, IntPtr.Zero);
+                usb.ReadPipe(129, mouseData, 8, out resultclick, IntPtr.Zero);
                 if (resultclick != 0)
                 {
                     // Only the exact values 0, 1, 2, 4, 8 and 16 are handled; combined bits fall
@@ -163,7 +163,7 @@ namespace MouseService
                                         // This path does not set mouseDownFlag, so every repeated
                                         // press report maps again and the output button stays down
                                         // for as long as the physical one is held.
-                                        case (byte)0x07:
+                                        case 0x07:
                                             if (MouseConfig.data[45] == 0x1 && MouseConfig.data[47] == 1)
                                                 mouseData[0] = 0x1;
                                             if (MouseConfig.data[45] == 0x2 && MouseConfig.data[47] == 1)
@@ -198,7 +198,7 @@ namespace MouseService
                                                 mouseData[0] = 0x1;
                                             }
                                             break;
-                                        case (byte)0x02:
+                                        case 0x02:
                                             // Both flags are set before any pattern is checked. A
                                             // setting that matches none of the patterns below
                                             // therefore sends nothing on the press but still marks
@@ -325,7 +325,7 @@ namespace MouseService
                                             }
                                             break;
 
-                                        case (byte)0x03:
+                                        case 0x03:
                                             GlobalVariable.mouseDownFlag = 1;
                                             // As with keyboard, the flag is set before the match.
                                             // A data[47] outside the seven listed values sends
@@ -375,7 +375,7 @@ namespace MouseService
                                         // and starts KeyTimer. mouseDownFlag is set so that
                                         // repeated press reports while the button is held do not
                                         // start KeyTimer again.
-                                        case (byte)0x04:
+                                        case 0x04:
                                             GlobalVariable.mouseDownFlag = 1;
                                             GlobalVariable.isFireKeyOrMacroThread = 2;
                                             GlobalVariable.KeyAsMacroFlag = 1;
@@ -397,7 +397,7 @@ namespace MouseService
                                     // value sends no button and sets no flag.
                                     switch (MouseConfig.function[10])
                                     {
-                                        case (byte)0x07:
+                                        case 0x07:
                                             if (MouseConfig.data[41] == 0x1 && MouseConfig.data[43] == 1)
                                                 mouseData[0] = 0x1;
                                             if (MouseConfig.data[41] == 0x2 && MouseConfig.data[43] == 1)
@@ -423,7 +423,7 @@ namespace MouseService
                                                 mouseData[0] = 0x1;
                                             }
                                             break;
-                                        case (byte)0x02:
+                                        case 0x02:
                                             
                                             // Flags are set before matching, so an unmatched
                                             // keyboard setting still produces a zero keyboard
@@ -529,7 +529,7 @@ namespace MouseService
                                             }
                                             break;
 
-                                        case (byte)0x03:
+                                        case 0x03:
                                             GlobalVariable.mouseDownFlag = 2;
                                             GlobalVariable.Key2IsMediaFlag = true;
 
@@ -571,7 +571,7 @@ namespace MouseService
                                             break;
 
                                         // Macro for button number 2, recorded as mouseDownFlag 2.
-                                        case (byte)0x04:
+                                        case 0x04:
                                             GlobalVariable.mouseDownFlag = 2;
                                             GlobalVariable.isFireKeyOrMacroThread = 2;
                                             GlobalVariable.KeyAsMacroFlag = 2;
@@ -592,7 +592,7 @@ namespace MouseService
                                 {
                                     switch (MouseConfig.function[9])
                                     {
-                                        case (byte)0x07:
+                                        case 0x07:
                                             if (MouseConfig.data[37] == 0x1 && MouseConfig.data[39] == 1)
                                                 mouseData[0] = 0x1;
                                             if (MouseConfig.data[37] == 0x2 && MouseConfig.data[39] == 1)
@@ -619,7 +619,7 @@ namespace MouseService
                                             }
                                             break;
 
-                                        case (byte)0x02:
+                                        case 0x02:
                                            GlobalVariable.mouseDownFlag = 4;
                                            GlobalVariable.Key3IskeyboardFlag = true;
                                             if (MouseConfig.data[37] == 0x1 && MouseConfig.data[38] == 1 && MouseConfig.data[39] == 0x1B)
@@ -719,7 +719,7 @@ namespace MouseService
                                             }
                                             break;
 
-                                        case (byte)0x03:
+                                        case 0x03:
                                             GlobalVariable.mouseDownFlag = 4;
                                             GlobalVariable.Key3IsMediaFlag = true;
                                             if (MouseConfig.data[39] == 0xcd)
@@ -760,7 +760,7 @@ namespace MouseService
                                             break;
 
                                         // Macro for button number 3, recorded as mouseDownFlag 4.
-                                        case (byte)0x04:
+                                        case 0x04:
                                             GlobalVariable.mouseDownFlag = 4;
                                             GlobalVariable.isFireKeyOrMacroThread = 2;
                                             GlobalVariable.KeyAsMacroFlag = 3;
@@ -780,7 +780,7 @@ namespace MouseService
                                 {
                                     switch (MouseConfig.function[8])
                                     {
-                                        case (byte)0x07:
+                                        case 0x07:
                                             if (MouseConfig.data[33] == 0x1 && MouseConfig.data[35] == 1)
                                                 mouseData[0] = 0x1;
                                             if (MouseConfig.data[33] == 0x2 && MouseConfig.data[35] == 1)
@@ -807,7 +807,7 @@ namespace MouseService
                                             }
                                             break;
 
-                                        case (byte)0x02:
+                                        case 0x02:
                                             GlobalVariable.mouseDownFlag = 8;
                                             GlobalVariable.Key4IskeyboardFlag = true;
                                             if (MouseConfig.data[33] == 0x1 && MouseConfig.data[34] == 1 && MouseConfig.data[35] == 0x1B)
@@ -908,7 +908,7 @@ namespace MouseService
                                             }
                                             break;
 
-                                        case (byte)0x03:
+                                        case 0x03:
                                             GlobalVariable.mouseDownFlag = 8;
                                             GlobalVariable.Key4IsMediaFlag = true;
                                             if (MouseConfig.data[35] == 0xcd)
@@ -949,7 +949,7 @@ namespace MouseService
                                             break;
 
                                         // Macro for button number 4, recorded as mouseDownFlag 8.
-                                        case (byte)0x04:
+                                        case 0x04:
                                             GlobalVariable.mouseDownFlag = 8;
                                             GlobalVariable.isFireKeyOrMacroThread = 2;
                                             GlobalVariable.KeyAsMacroFlag = 4;
@@ -969,7 +969,7 @@ namespace MouseService
                                 {
                                     switch (MouseConfig.function[7])
                                     {
-                                        case (byte)0x07:
+                                        case 0x07:
                                             if (MouseConfig.data[29] == 0x1 && MouseConfig.data[31] == 1)
                                                 mouseData[0] = 0x1;
                                             if (MouseConfig.data[29] == 0x2 && MouseConfig.data[31] == 1)
@@ -996,7 +996,7 @@ namespace MouseService
                                             }
                                             break;
 
-                                        case (byte)0x02:
+                                        case 0x02:
                                             GlobalVariable.mouseDownFlag = 16;
                                             GlobalVariable.Key5IskeyboardFlag = true;
                                             if (MouseConfig.data[29] == 0x1 && MouseConfig.data[30] == 1 && MouseConfig.data[31] == 0x1B)
@@ -1096,7 +1096,7 @@ namespace MouseService
                                             }
                                             break;
 
-                                        case (byte)0x03:
+                                        case 0x03:
                                             GlobalVariable.mouseDownFlag = 16;
                                             GlobalVariable.Key5IsMediaFlag = true;
                                             if (MouseConfig.data[31] == 0xcd)
@@ -1137,7 +1137,7 @@ namespace MouseService
                                             break;
 
                                         // Macro for button number 5, recorded as mouseDownFlag 16.
-                                        case (byte)0x04:
+                                        case 0x04:
                                             GlobalVariable.mouseDownFlag = 16;
                                             GlobalVariable.isFireKeyOrMacroThread = 2;
                                             GlobalVariable.KeyAsMacroFlag = 5;

@@ -88,7 +88,7 @@ namespace MouseService
 
             foreach (var s in services)
             {
-                if (s.DisplayName.ToString() == "MouseService")
+                if (s.DisplayName == "MouseService")
                 { 
                     return s;
                 }
