@@ -289,9 +289,7 @@ namespace MouseService
                                             // is sent with second argument 0.
                                             if (MouseConfig.data[44] == 0x0 && MouseConfig.data[45] == 0x0 && MouseConfig.data[46] == 0x1 && MouseConfig.data[47] != 0x0)
                                             {
-                                                byte temp = 0;
-                                                temp = MouseConfig.data[47];
-                                                keyboardBuffer1[0] = temp;
+                                                keyboardBuffer1[0] = MouseConfig.data[47];
                                                 vmulti_keyboard(vmulti, 0x0, keyboardBuffer1);
                                             }
                                             // Second argument alone: a nonzero data[45] with key 0
@@ -303,10 +301,8 @@ namespace MouseService
                                             {
                                                 // Index 0 is cleared so that no key left in the
                                                 // buffer goes out together with the second argument.
-                                                byte temp = 0x00;
-                                                temp = MouseConfig.data[45];
                                                 keyboardBuffer1[0] = 0x00;
-                                                vmulti_keyboard(vmulti, temp, keyboardBuffer1);
+                                                vmulti_keyboard(vmulti, MouseConfig.data[45], keyboardBuffer1);
                                             }
                                             // A nonzero data[44] with data[45] zero and nonzero
                                             // data[46] and data[47] sends no key directly. Instead
@@ -506,17 +502,13 @@ namespace MouseService
                                             // match those of report 1, shifted to data[40..43].
                                             if (MouseConfig.data[40] == 0x0 && MouseConfig.data[41] == 0x0 && MouseConfig.data[42] == 0x1 && MouseConfig.data[43] != 0x0)
                                             {
-                                                byte temp = 0;
-                                                temp = MouseConfig.data[43];
-                                                keyboardBuffer2[0] = temp;
+                                                keyboardBuffer2[0] = MouseConfig.data[43];
                                                 vmulti_keyboard(vmulti, 0x0, keyboardBuffer2);
                                             }
                                             if (MouseConfig.data[40] == 0x0 && MouseConfig.data[41] != 0x0 && MouseConfig.data[42] == 0x1 && MouseConfig.data[43] == 0x0)
                                             {
-                                                byte temp = 0x00;
-                                                temp = MouseConfig.data[41];
                                                 keyboardBuffer2[0] = 0x00;
-                                                vmulti_keyboard(vmulti, temp, keyboardBuffer2);
+                                                vmulti_keyboard(vmulti, MouseConfig.data[41], keyboardBuffer2);
                                             }
                                             if (MouseConfig.data[40] != 0x0 && MouseConfig.data[41] == 0x0 && MouseConfig.data[42] != 0x0 && MouseConfig.data[43] != 0x0)
                                             {
@@ -697,17 +689,13 @@ namespace MouseService
                                             // match those of report 1, shifted to data[36..39].
                                             if (MouseConfig.data[36] == 0x0 && MouseConfig.data[37] == 0x0 && MouseConfig.data[38] == 0x1 && MouseConfig.data[39] != 0x0)
                                             {
-                                                byte temp = 0;
-                                                temp = MouseConfig.data[39];
-                                                keyboardBuffer3[0] = temp;
+                                                keyboardBuffer3[0] = MouseConfig.data[39];
                                                 vmulti_keyboard(vmulti, 0x0, keyboardBuffer3);
                                             }
                                             if (MouseConfig.data[36] == 0x0 && MouseConfig.data[37] != 0x0 && MouseConfig.data[38] == 0x1 && MouseConfig.data[39] == 0x0)
                                             {
-                                                byte temp = 0x00;
-                                                temp = MouseConfig.data[37];
                                                 keyboardBuffer3[0] = 0x00;
-                                                vmulti_keyboard(vmulti, temp, keyboardBuffer3);
+                                                vmulti_keyboard(vmulti, MouseConfig.data[37], keyboardBuffer3);
                                             }
                                             if (MouseConfig.data[36] != 0x0 && MouseConfig.data[37] == 0x0 && MouseConfig.data[38] != 0x0 && MouseConfig.data[39] != 0x0)
                                             {
@@ -886,17 +874,13 @@ namespace MouseService
                                             // match those of report 1, shifted to data[32..35].
                                             if (MouseConfig.data[32] == 0x0 && MouseConfig.data[33] == 0x0 && MouseConfig.data[34] == 0x1 && MouseConfig.data[35] != 0x0)
                                             {
-                                                byte temp = 0;
-                                                temp = MouseConfig.data[35];
-                                                keyboardBuffer4[0] = temp;
+                                                keyboardBuffer4[0] = MouseConfig.data[35];
                                                 vmulti_keyboard(vmulti, 0x0, keyboardBuffer4);
                                             }
                                             if (MouseConfig.data[32] == 0x0 && MouseConfig.data[33] != 0x0 && MouseConfig.data[34] == 0x1 && MouseConfig.data[35] == 0x0)
                                             {
-                                                byte temp = 0x00;
-                                                temp = MouseConfig.data[33];
                                                 keyboardBuffer4[0] = 0x00;
-                                                vmulti_keyboard(vmulti, temp, keyboardBuffer4);
+                                                vmulti_keyboard(vmulti, MouseConfig.data[33], keyboardBuffer4);
                                             }
                                             if (MouseConfig.data[32] != 0x0 && MouseConfig.data[33] == 0x0 && MouseConfig.data[34] != 0x0 && MouseConfig.data[35] != 0x0)
                                             {
@@ -1074,17 +1058,13 @@ namespace MouseService
                                             // match those of report 1, shifted to data[28..31].
                                             if (MouseConfig.data[28] == 0x0 && MouseConfig.data[29] == 0x0 && MouseConfig.data[30] == 0x1 && MouseConfig.data[31] != 0x0)
                                             {
-                                                byte temp = 0;
-                                                temp = MouseConfig.data[31];
-                                                keyboardBuffer5[0] = temp;
+                                                keyboardBuffer5[0] = MouseConfig.data[31];
                                                 vmulti_keyboard(vmulti, 0x0, keyboardBuffer5);
                                             }
                                             if (MouseConfig.data[28] == 0x0 && MouseConfig.data[29] != 0x0 && MouseConfig.data[30] == 0x1 && MouseConfig.data[31] == 0x0)
                                             {
-                                                byte temp = 0x00;
-                                                temp = MouseConfig.data[29];
                                                 keyboardBuffer5[0] = 0x00;
-                                                vmulti_keyboard(vmulti, temp, keyboardBuffer5);
+                                                vmulti_keyboard(vmulti, MouseConfig.data[29], keyboardBuffer5);
                                             }
                                             if (MouseConfig.data[28] != 0x0 && MouseConfig.data[29] == 0x0 && MouseConfig.data[30] != 0x0 && MouseConfig.data[31] != 0x0)
                                             {
