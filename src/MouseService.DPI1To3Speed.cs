@@ -1,5 +1,4 @@
 using System.ServiceProcess;
-using System.ServiceProcess;
 using System.Net;//關於IP操作函式
 using System.Net.Sockets;//關於Socket
 using System.Threading;//關於Thread
