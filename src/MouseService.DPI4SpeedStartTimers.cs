@@ -295,7 +295,7 @@ namespace MouseService
                         MouseTimer.Start();
                         MouseTimer.Elapsed += new System.Timers.ElapsedEventHandler(MouseTimer_elapsed);
 
-                        task = new Task(MoveWork, cancelTokenScr.Token);
+                        task = new Task(MoveWork, cancelTokenSource.Token);
                         task.Start();
 
                         installDriverTimer = new System.Timers.Timer();
@@ -333,7 +333,7 @@ namespace MouseService
             {
                 MouseTimer.Stop();// 重新连接设置定时器
                 installDriverTimer.Start();
-                cancelTokenScr.Cancel();//取消鼠标驱动任务
+                cancelTokenSource.Cancel();//取消鼠标驱动任务
             }
             lst.Free();
         }
@@ -361,10 +361,10 @@ namespace MouseService
                 usb = new UsbK(deviceinfo);
                 
                 /*创建并启动鼠标驱动任务*/
-                cancelTokenScr = new CancellationTokenSource();
-                task = new Task(MoveWork, cancelTokenScr.Token);
+                cancelTokenSource = new CancellationTokenSource();
+                task = new Task(MoveWork, cancelTokenSource.Token);
                 task.Start();
-                if (cancelTokenScr.IsCancellationRequested)
+                if (cancelTokenSource.IsCancellationRequested)
                 {
                     Console.WriteLine("cancel...");
                 }

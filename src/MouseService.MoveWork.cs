@@ -10,7 +10,7 @@ namespace MouseService
     {
        
         /// <summary>
-        /// Reads button reports from the device in a loop until cancelTokenScr is cancelled, and
+        /// Reads button reports from the device in a loop until cancelTokenSource is cancelled, and
         /// turns each one into output through vmulti according to MouseConfig. Each press report is
         /// looked up by its first byte. The values 1, 2, 4, 8 and 16 each select one function entry
         /// and one four-byte slot in MouseConfig.data, counting down from the top: 1 uses
@@ -42,7 +42,7 @@ namespace MouseService
             byte[] mediaBuffer5 = new byte[4];
             // Cancellation is checked only between reads, so a stop request takes effect after the
             // current ReadPipe call returns.
-            while (!cancelTokenScr.IsCancellationRequested)
+            while (!cancelTokenSource.IsCancellationRequested)
             {
                 int resultclick = 0;
                 // resultclick receives the number of bytes read. When it is zero the whole

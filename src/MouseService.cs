@@ -18,7 +18,7 @@ namespace MouseService
         private System.Timers.Timer MouseTimer;
         private System.Timers.Timer KeyTimer;
         private System.Timers.Timer installDriverTimer;
-        CancellationTokenSource cancelTokenScr = new CancellationTokenSource();
+        CancellationTokenSource cancelTokenSource = new CancellationTokenSource();
         private Task task;
         WINUSB_SETUP_PACKET pkt;
         private int transferred;
