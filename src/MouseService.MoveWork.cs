@@ -44,11 +44,11 @@ namespace MouseService
             // current ReadPipe call returns.
             while (!cancelTokenSource.IsCancellationRequested)
             {
-                int resultclick = 0;
-                // resultclick receives the number of bytes read. When it is zero the whole
-                // iteration sends nothing, not even the mouse report.
-                usb.ReadPipe(129, mouseData, 8, out resultclick, IntPtr.Zero);
-                if (resultclick != 0)
+                int bytesRead = 0;
+                // When no bytes were read, the whole iteration sends nothing, not even the mouse
+                // report.
+                usb.ReadPipe(129, mouseData, 8, out bytesRead, IntPtr.Zero);
+                if (bytesRead != 0)
                 {
                     // Only the exact values 0, 1, 2, 4, 8 and 16 are handled; combined bits fall
                     // through with byte 0 untouched.
