@@ -2,7 +2,7 @@ using MouseService;
 using Xunit;
 
 /// <summary>
-/// The parsing rules the jobs rest on, where the job tests take one path only.
+/// The parsing rules behind the service, beyond the one path each service test takes.
 /// </summary>
 public class GlobalFuncTests
 {

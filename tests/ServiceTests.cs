@@ -6,8 +6,8 @@ using System.Threading;
 using Xunit;
 
 /// <summary>
-/// The jobs, run through the built service under mono-service. One class, so that no two
-/// services run at once: they share one named pipe.
+/// What the service does, run through the built service under mono-service. One class, so
+/// that no two services run at once: they share one named pipe.
 /// </summary>
 public class ServiceTests
 {
