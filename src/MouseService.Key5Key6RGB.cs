@@ -210,9 +210,7 @@ namespace MouseService
                         MouseConfig.data[28] = 0x00;
                         MouseConfig.data[29] = 0x00;
                         MouseConfig.data[30] = 0x01;
-                        // The converted key goes into data[31] with data[29] cleared. An int
-                        // result is cast to byte unchecked by default, so a result above 255 keeps
-                        // only its low 8 bits; for example, 0x1E4 would become 0xE4.
+                        // The converted key goes into data[31] with data[29] cleared.
                         MouseConfig.data[31] = GlobalFunc.PCKeyToUSBKey(ServiceFlag.Cfg2Key4SingleKey);
                         break;
                     }
@@ -240,8 +238,6 @@ namespace MouseService
                         MouseConfig.data[28] = byte.Parse(ServiceFlag.Cfg3Key4FireSpeed, NumberStyles.Number);
                         MouseConfig.data[29] = 0x00;
                         MouseConfig.data[30] = byte.Parse(ServiceFlag.Cfg3Key4FireTimes, NumberStyles.Number);
-                        // Same unchecked byte truncation as in Single button applies to the
-                        // converted fire key.
                         MouseConfig.data[31] = GlobalFunc.PCKeyToUSBKey(ServiceFlag.Cfg3Key4FireKey);
                         break;
                     }
